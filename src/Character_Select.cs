@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Utility;
+using static Utility;
 
 public class Character_Select : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
-using Utility;
+using static Utility;
 
 public class Furniture : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
+using static Utility;
 
 public class Item : MonoBehaviour
 {

@@ -1,0 +1,13 @@
+public class Mimic : Character
+{
+    #region Properties
+    public static Mimic instance { get; private set; }
+    #endregion
+
+    #region Overrides
+    protected override void _OnAwake()
+    {
+        instance = instance ?? this;
+    }
+    #endregion
+}
