@@ -115,6 +115,7 @@ public class Bear : Character
     {
         if (heldItem != null)
         {
+            _DropAnimation(heldItem);
             heldItem.GetComponentInChildren<UnityEngine.AI.NavMeshObstacle>().enabled = true;
             heldItem.GetComponentInChildren<Collider>().enabled = true;
 

@@ -230,12 +230,12 @@ public class Character : MonoBehaviour
 
     private bool _CheckPickupButton()
     {
-        if (GamePad.GetButton(_pickupButton, PlayerIndex.Any) && _CanPickUpIem(availableItem))
+        if (GamePad.GetButton(_pickupButton, index) && _CanPickUpIem(availableItem))
         {
             _pickupButtonDown = true;
         }
 
-        if (!GamePad.GetButton(_pickupButton, PlayerIndex.Any) && _pickupButtonDown && _CanPickUpIem(availableItem))
+        if (!GamePad.GetButton(_pickupButton, index) && _pickupButtonDown && _CanPickUpIem(availableItem))
         {
             _pickupButtonDown = false;
             _PickUpItem();
@@ -247,12 +247,12 @@ public class Character : MonoBehaviour
 
     private bool _CheckDropButton()
     {
-        if (GamePad.GetButton(_dropButton, PlayerIndex.Any) && _CanDropItem(heldItem))
+        if (GamePad.GetButton(_dropButton, index) && _CanDropItem(heldItem))
         {
             _dropButtonDown = true;
         }
 
-        if (!GamePad.GetButton(_dropButton, PlayerIndex.Any) && _dropButtonDown)
+        if (!GamePad.GetButton(_dropButton, index) && _dropButtonDown)
         {
             _dropButtonDown = false;
             _DropItem();

@@ -54,7 +54,7 @@ public class Furniture : MonoBehaviour
             transform.position = Utility.V3SmoothStep(_startPos, _slime.transform.position - new Vector3(0, 0.5f, 0), _twn.value);
             if (_twn.progress == 1)
             {
-                transform.parent = transform;
+                transform.parent = _slime.transform;
             }
         };
     }

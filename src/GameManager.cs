@@ -83,6 +83,7 @@ public class GameManager : MonoBehaviour
 
     private void FixedUpdate()
     {
+        Timer.Step();
         _CheckAButton();
     }
 
