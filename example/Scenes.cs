@@ -7,12 +7,15 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
 
 public static class Scenes
 {
     public static void Register()
     {
         Engine.scenes["Menu"] = _BuildMenu;
+        Engine.scenes["Gameplay"] = _BuildGameplay;
     }
 
     #region Input
@@ -36,11 +39,11 @@ public static class Scenes
             foreach (Component _component in _object.GetComponents<Component>())
             {
                 var _members = _component.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance)
-                    .Where((m) => m is FieldInfo || m is PropertyInfo).Where((m) => m.DeclaringType.IsSubclassOf(typeof(Component)));
+                    .Where((m) => m is PropertyInfo || m is FieldInfo _field && !typeof(Delegate).IsAssignableFrom(_field.FieldType)).Where((m) => m.DeclaringType.IsSubclassOf(typeof(Component)));
                 foreach (MemberInfo _member in _members)
                 {
                     object _value = _member is FieldInfo _field ? _field.GetValue(_component) : ((PropertyInfo)_member).GetValue(_component);
-                    if (!(_value is Delegate)) _out.AppendLine($"  {_component.GetType().Name}.{_member.Name} = {_Format(_value)}");
+                    _out.AppendLine($"  {_component.GetType().Name}.{_member.Name} = {_Format(_value)}");
                 }
             }
         }
@@ -123,6 +126,77 @@ public static class Scenes
             _selects.Add(_selector);
         }
         _selects.ForEach((s) => _Set(s, ("_slimeLocks", _locks["slime"]), ("_mimicLocks", _locks["mimic"]), ("_sackLocks", _locks["sack"])));
+    }
+
+    // The three characters, four key items and a plain one, a locked door, a couch, an enemy and the camera.
+    private static void _BuildGameplay()
+    {
+        var _bag = _Make("Bag", null, Vector3.zero);
+        var _bagImages = new[] { "Head", "Eyes", "Leg", "Arm" }.Select((n) => _Make("Bag" + n, _bag.transform, Vector3.zero, typeof(Image)).GetComponent<Image>()).ToList();
+        Bear _bear = _MakeCharacter<Bear>(new Vector3(0, 0, 0), 5, 0.5f);
+        _Set(_bear, ("_agro", _bear.GetComponent<SphereCollider>()), ("_bagCollection", _bagImages));
+        Mimic _mimic = _MakeCharacter<Mimic>(new Vector3(12, 0, 0), 1, 1.5f);
+        Slime _slime = _MakeCharacter<Slime>(new Vector3(24, 0, 0), 1, 0.5f);
+        _Set(_slime, ("_eligibleAbilityObjectRenderer", _Make("SlimeEligible", _slime.transform, _slime.transform.position, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()),
+            ("_defaultEligibleAbilityObjectSprite", new Sprite("none")));
+
+        _MakeItem("Arm", Item.ItemSlot.Arm, new Vector3(-12, 0, 0));
+        _MakeItem("Leg", Item.ItemSlot.Leg, new Vector3(-24, 0, 0));
+        _MakeItem("Eyes", Item.ItemSlot.Eyes, new Vector3(-36, 0, 0));
+        _MakeItem("Head", Item.ItemSlot.Head, new Vector3(-48, 0, 0));
+        _MakeItem("Box", Item.ItemSlot.None, new Vector3(0, -8, 0));
+
+        GameObject _door = _Make("Door", null, new Vector3(36, 0, 0), typeof(Door), typeof(SphereCollider));
+        _door.GetComponent<SphereCollider>().radius = 3;
+        NavMeshModifierVolume _volume = _Make("DoorVolume", _door.transform, _door.transform.position, typeof(NavMeshModifierVolume)).GetComponent<NavMeshModifierVolume>();
+        _volume.area = 3;
+        _volume.size = new Vector3(2, 10, 1);
+        _Set(_door.GetComponent<Door>(), ("_renderer", _Make("DoorSprite", _door.transform, _door.transform.position, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()));
+
+        GameObject _couch = _Make("Couch", null, new Vector3(24, 8, 0), typeof(Furniture), typeof(SpriteRenderer), typeof(NavMeshObstacle), typeof(SphereCollider));
+        _couch.GetComponent<SpriteRenderer>().sprite = new Sprite("couch");
+        _couch.GetComponent<SphereCollider>().radius = 1;
+        _Set(_couch.GetComponent<Furniture>(), ("_notificationRenderer", _Notice(_couch)));
+
+        GameObject _enemy = _Make("Enemy", null, new Vector3(48, 0, 0), typeof(Killer), typeof(NavMeshAgent), typeof(SphereCollider));
+        _enemy.tag = "Enemy";
+        _enemy.GetComponent<NavMeshAgent>().speed = 2;
+        _enemy.GetComponent<SphereCollider>().radius = 1;
+
+        GameObject _camera = _Make("Camera", null, Vector3.zero, typeof(Camera), typeof(CameraMove));
+        _camera.GetComponent<Camera>().orthographicSize = 15;
+        _Set(_camera.GetComponent<CameraMove>(), ("_cam", _camera.GetComponent<Camera>()), ("_characters", new List<Character> { _bear, _mimic, _slime }), ("_movePosY", 10f));
+    }
+
+    // Tagged by its name; pickup A, drop B, ability X; a sprite, a reviver, a carrying point and a radial progress.
+    private static T _MakeCharacter<T>(Vector3 _position, float _radius, float _abilitySpeed) where T : Character
+    {
+        string _name = typeof(T).Name;
+        GameObject _object = _Make(_name, null, _position, typeof(T), typeof(NavMeshAgent), typeof(SpriteDepthUpdater), typeof(SphereCollider));
+        _object.tag = _name;
+        _object.GetComponent<SphereCollider>().radius = _radius;
+        _Make(_name + "Sprite", _object.transform, _position, typeof(SpriteRenderer), typeof(Animator));
+        _Make(_name + "Reviver", _object.transform, _position, typeof(Reviver), typeof(SphereCollider));
+        T _character = _object.GetComponent<T>();
+        _Set(_character, ("_pickupButton", CButton.A), ("_dropButton", CButton.B), ("_abilityButton", CButton.X), ("_abilityMaxDuration", 3f),
+            ("_abilityButtonSpeedMultiplier", _abilitySpeed), ("_carryingPoint", _Make(_name + "Carry", _object.transform, _position + new Vector3(0, 1, 0)).transform),
+            ("_radialProgress", _Make(_name + "Radial", _object.transform, _position, typeof(Image)).GetComponent<Image>()));
+        return _character;
+    }
+
+    private static void _MakeItem(string _name, Item.ItemSlot _slot, Vector3 _position)
+    {
+        GameObject _item = _Make(_name, null, _position, typeof(Item), typeof(SphereCollider), typeof(NavMeshObstacle));
+        _Set(_item.GetComponent<Item>(), ("_slot", _slot), ("_notificationRenderer", _Notice(_item)),
+            ("_renderer", _Make(_name + "Sprite", _item.transform, _position, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()));
+    }
+
+    // A "can interact" sign, hidden at the start.
+    private static SpriteRenderer _Notice(GameObject _owner)
+    {
+        SpriteRenderer _notice = _Make(_owner.name + "Notice", _owner.transform, _owner.transform.position, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        _notice.color = new Color(1, 1, 1, 0);
+        return _notice;
     }
     #endregion
 }
