@@ -79,9 +79,12 @@ public static class Scenes
     {
         foreach (var _value in _values)
         {
-            Type _type = _component.GetType();
-            while (_type.GetField(_value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) _type = _type.BaseType;
-            _type.GetField(_value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(_component, _value.value);
+            FieldInfo _field = null;
+            for (Type _type = _component.GetType(); _field == null; _type = _type.BaseType)
+            {
+                _field = _type.GetField(_value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            }
+            _field.SetValue(_component, _value.value);
         }
     }
 
