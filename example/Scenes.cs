@@ -148,6 +148,7 @@ public static class Scenes
         _MakeItem("Eyes", Item.ItemSlot.Eyes, new Vector3(-36, 0, 0));
         _MakeItem("Head", Item.ItemSlot.Head, new Vector3(-48, 0, 0));
         _MakeItem("Box", Item.ItemSlot.None, new Vector3(0, -8, 0));
+        _MakeItem("Crate", Item.ItemSlot.None, new Vector3(-8, -8, 0));
 
         GameObject _door = _Make("Door", null, new Vector3(36, 0, 0), typeof(Door), typeof(SphereCollider));
         _door.GetComponent<SphereCollider>().radius = 3;

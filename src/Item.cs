@@ -70,6 +70,11 @@ public class Item : MonoBehaviour
             keys.Add(this);
     }
 
+    private void OnDestroy()
+    {
+        keys.Remove(this);
+    }
+
     private void OnTriggerEnter(Collider other)
     {
         switch (other.tag)

@@ -7,7 +7,7 @@ public class Mimic : Character
     #region Overrides
     protected override void _OnAwake()
     {
-        instance = instance ?? this;
+        instance = this;
     }
     #endregion
 }

@@ -25,7 +25,7 @@ public class Slime : Character
     #region Overrides
     protected override void _OnAwake()
     {
-        instance = instance ?? this;
+        instance = this;
     }
 
     protected override void _PressAbilityButton()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameplayTests
@@ -185,6 +186,16 @@ public class GameplayTests
         Assert.Contains("Die", slime.anim.triggers);
         Assert.True(reviver.isDown);
         Assert.Equal("LoseGame", Play.scene);
+
+        // Loaded once more, the lose check reads the new scene's characters.
+        SceneManager.LoadScene("Gameplay");
+        Play.Frames(1);
+        Object.FindObjectOfType<Slime>().Down();
+        Object.FindObjectOfType<Mimic>().Down();
+        Play.Frames(1);
+        Assert.Equal("Gameplay", Play.scene);
+        Assert.Same(Object.FindObjectOfType<Slime>(), slime);
+        Assert.Same(Object.FindObjectOfType<Mimic>(), mimic);
     }
 
     [Fact]

@@ -15,7 +15,6 @@ public static class Play
         {
             type.GetProperty("instance").SetValue(null, null);
         }
-        Item.keys.Clear();
         Engine.Reset();
         Scenes.Register();
         SceneManager.LoadScene("Menu");

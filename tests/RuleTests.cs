@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -34,6 +35,15 @@ public class RuleTests
 
         Play.Tap(1, CButton.A);
         Assert.True(arm.isTaken && bear.keyItems[3]);
+
+        // In Gameplay loaded once more, a spat key item is that scene's.
+        SceneManager.LoadScene("Gameplay");
+        Play.Frames(1);
+        Play.WalkTo(1, bear, -8, 0);
+        Play.Tap(1, CButton.A);
+        Play.Tap(1, CButton.B);
+        Play.Frames(51);
+        Assert.False(Play.At<Item>("Arm").isTaken);
     }
 
     [Fact]
@@ -116,6 +126,14 @@ public class RuleTests
         Play.Tap(1, CButton.A);
         Play.Frames(50);
         Assert.Same(bear.transform, box.parent);
+
+        // Holding one, the Bear leaves a second plain item where it is.
+        Play.WalkTo(1, bear, -8, -3);
+        Play.Tap(1, CButton.A);
+        Play.Frames(50);
+        Assert.Same(box.GetComponent<Item>(), bear.heldItem);
+        Assert.Null(Play.At("Crate").transform.parent);
+        Play.WalkTo(1, bear, 0, -3);
 
         Play.Tap(1, CButton.B);
         Play.WalkTo(1, bear, 8, -3);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's scene loading: a load happens at the end of the frame, through the host's builder.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnityEngine.SceneManagement
@@ -28,14 +29,15 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => _pending = new AsyncOperation { sceneName = sceneName };
 
-        // All but the DontDestroyOnLoad objects go; the builder makes the new ones; Awake runs; sceneLoaded is raised.
+        // All but the DontDestroyOnLoad objects go, and OnDestroy runs on them; the builder makes the new ones; Awake runs; sceneLoaded is raised.
         internal static void Flush()
         {
             AsyncOperation load = _pending;
             if (load == null || !load.allowSceneActivation) return;
             _pending = null;
-            GameObject.all.RemoveAll(g => !g.transform.root.gameObject.keep);
-            Engine.Unload();
+            List<GameObject> gone = GameObject.all.FindAll(g => !g.transform.root.gameObject.keep);
+            GameObject.all.RemoveAll(gone.Contains);
+            Engine.Unload(gone);
             if (Engine.scenes.TryGetValue(load.sceneName, out Action build)) build();
             Engine.Awake();
             load.isDone = true;
