@@ -8,13 +8,10 @@ using Xunit;
 // Runs the game as the example does: the scenes it builds, pad input, frames.
 public static class Play
 {
-    // A new Menu; the statics that outlive a scene are reset first.
+    // A new Menu; the GameManager, kept across scenes, goes first.
     public static void Menu()
     {
-        foreach (var type in new[] { typeof(GameManager), typeof(Bear), typeof(Mimic), typeof(Slime) })
-        {
-            type.GetProperty("instance").SetValue(null, null);
-        }
+        typeof(GameManager).GetProperty("instance").SetValue(null, null);
         Engine.Reset();
         Scenes.Register();
         SceneManager.LoadScene("Menu");
