@@ -80,9 +80,9 @@ public class Bear : Character
         };
     }
 
-    protected override bool _CanPickUpIem(Item _item) => _item != null && (_item.slot == Item.ItemSlot.None && heldItem == null || (_item.slot != Item.ItemSlot.None && colors[(int)_item.slot - 1] != Color.red));
+    protected override bool _CanPickUpItem(Item _item) => _item != null && (_item.slot == Item.ItemSlot.None && heldItem == null || (_item.slot != Item.ItemSlot.None && colors[(int)_item.slot - 1] != Color.red));
 
-    protected override bool _CanDropItem(Item _item) => _item != null && (_item.slot == Item.ItemSlot.None || (_item.slot != Item.ItemSlot.None && colors[(int)_item.slot - 1] == Color.white)) || (_item == null && _keyItems.Exists((i) => i) ? !_CanPickUpIem(availableItem) : false);
+    protected override bool _CanDropItem(Item _item) => _item != null && (_item.slot == Item.ItemSlot.None || (_item.slot != Item.ItemSlot.None && colors[(int)_item.slot - 1] == Color.white)) || (_item == null && _keyItems.Exists((i) => i) ? !_CanPickUpItem(availableItem) : false);
 
     protected override void _PickUpItem()
     {

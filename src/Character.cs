@@ -230,12 +230,12 @@ public class Character : MonoBehaviour
 
     private bool _CheckPickupButton()
     {
-        if (GamePad.GetButton(_pickupButton, index) && _CanPickUpIem(availableItem))
+        if (GamePad.GetButton(_pickupButton, index) && _CanPickUpItem(availableItem))
         {
             _pickupButtonDown = true;
         }
 
-        if (!GamePad.GetButton(_pickupButton, index) && _pickupButtonDown && _CanPickUpIem(availableItem))
+        if (!GamePad.GetButton(_pickupButton, index) && _pickupButtonDown && _CanPickUpItem(availableItem))
         {
             _pickupButtonDown = false;
             _PickUpItem();
@@ -281,7 +281,7 @@ public class Character : MonoBehaviour
 
     #region Methods
     // TEMPLATE METHODS.
-    protected virtual bool _CanPickUpIem(Item _item) => availableItem != null && heldItem == null && availableItem.slot == Item.ItemSlot.None;
+    protected virtual bool _CanPickUpItem(Item _item) => availableItem != null && heldItem == null && availableItem.slot == Item.ItemSlot.None;
     protected virtual bool _CanDropItem(Item _item) => availableItem == null && heldItem != null;
 
     protected virtual void _PickUpItem()
