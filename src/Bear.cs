@@ -24,7 +24,7 @@ public class Bear : Character
     private List<bool> _keyItems = new List<bool>(new bool[4]);
     #endregion
 
-    #region Propertyh
+    #region Properties
     public static Bear instance { get; private set; }
 
     public List<bool> keyItems => _keyItems;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 [RequireComponent(typeof(NavMeshAgent), typeof(SpriteDepthUpdater))]
 public class Character : MonoBehaviour
 {
-    #region Delgate
+    #region Delegates
     public delegate void ControllerEvent();
     public ControllerEvent OnAbilityButtonPressed;
     public ControllerEvent OnAbilityButtonHeld;

@@ -102,7 +102,7 @@ public class Furniture : MonoBehaviour
 
             if (_character.potentialAbilityTarget == this)
             {
-                if (!isHeld) // ie. if another slime is cacrying it (maybe), and the original slime moves away
+                if (!isHeld) // ie. if another slime is carrying it (maybe), and the original slime moves away
                 {
                     Tweener t = new Tweener(0, 1, 0, _fadeOutDuration);
                     t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
