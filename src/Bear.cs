@@ -33,14 +33,14 @@ public class Bear : Character
     {
         get
         {
-            List<Color> _r = new List<Color>();
+            List<Color> _colors = new List<Color>();
             bool _foundItem = false;
             _keyItems.ForEach((i) =>
             {
                 _foundItem |= i;
-                _r.Add(_foundItem ? (i ? Color.white : Color.red) : new Color(0, 0, 0, 0.5f));
+                _colors.Add(_foundItem ? (i ? Color.white : Color.red) : new Color(0, 0, 0, 0.5f));
             });
-            return _r;
+            return _colors;
         }
     }
 
@@ -57,7 +57,7 @@ public class Bear : Character
 
     protected override void _PressAbilityButton()
     {
-        new Utility.Timer(_stealthDuration, "", true).OnComplete = (Utility.Timer a) =>
+        new Utility.Timer(_stealthDuration, "", true).OnComplete = (Utility.Timer _tmr) =>
         {
             _renderer.color = new Color(0, 0, 0, 0.5f);
             isKillable = false;
@@ -71,7 +71,7 @@ public class Bear : Character
 
     protected override void _ReleaseAbilityButton()
     {
-        new Utility.Timer(_stealthDuration, "", true).OnComplete = (Utility.Timer a) =>
+        new Utility.Timer(_stealthDuration, "", true).OnComplete = (Utility.Timer _tmr) =>
         {
             new Utility.Tweener(0, _agro.radius, 5f, 1f, "", true).OnTick = (Utility.Tweener _twn) => { _agro.radius = _twn.value; };
 
@@ -101,8 +101,8 @@ public class Bear : Character
         _PickUpAnimation(availableItem, transform);
         _keyItems[(int)availableItem.slot - 1] = true;
 
-        SpriteRenderer _t = availableItem.notificationRenderer;
-        new Utility.Tweener(0, 1f, 0, 0.5f, "", true).OnTick = (Utility.Tweener _twn) => { _t.color = new Color(1, 1, 1, _twn.value); };
+        SpriteRenderer _notification = availableItem.notificationRenderer;
+        new Utility.Tweener(0, 1f, 0, 0.5f, "", true).OnTick = (Utility.Tweener _twn) => { _notification.color = new Color(1, 1, 1, _twn.value); };
 
         _UpdateKeyItemLabels();
         OnItemPickedUp?.Invoke(availableItem);
@@ -124,9 +124,9 @@ public class Bear : Character
             return;
         }
 
-        Item _dropedItem = Item.keys.Find((i) => i.slot == (Item.ItemSlot)(_keyItems.IndexOf(true) + 1));
-        _dropedItem.isTaken = false;
-        _DropAnimation(_dropedItem);
+        Item _droppedItem = Item.keys.Find((i) => i.slot == (Item.ItemSlot)(_keyItems.IndexOf(true) + 1));
+        _droppedItem.isTaken = false;
+        _DropAnimation(_droppedItem);
 
         _keyItems[_keyItems.IndexOf(true)] = false;
         _UpdateKeyItemLabels();

@@ -89,8 +89,8 @@ public class Furniture : MonoBehaviour
             }
 
             // show UI notification that this object is moveable (fade in)
-            Tweener t = new Tweener(0, 0, 1, _fadeInDuration);
-            t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
+            Tweener _fader = new Tweener(0, 0, 1, _fadeInDuration);
+            _fader.OnTick = (_twn) => { _notificationRenderer.color = new Color(1, 1, 1, _twn.value); };
         }
     }
 
@@ -104,8 +104,8 @@ public class Furniture : MonoBehaviour
             {
                 if (!isHeld) // ie. if another slime is carrying it (maybe), and the original slime moves away
                 {
-                    Tweener t = new Tweener(0, 1, 0, _fadeOutDuration);
-                    t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
+                    Tweener _fader = new Tweener(0, 1, 0, _fadeOutDuration);
+                    _fader.OnTick = (_twn) => { _notificationRenderer.color = new Color(1, 1, 1, _twn.value); };
                 }
 
                 _character.potentialAbilityTarget = null;

@@ -90,8 +90,8 @@ public class Item : MonoBehaviour
                     // show UI notification that this object is moveable (fade in)
                     if (_character.availableItem == this)
                     {
-                        Tweener t = new Tweener(0, 0, 1, _fadeInDuration);
-                        t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
+                        Tweener _fader = new Tweener(0, 0, 1, _fadeInDuration);
+                        _fader.OnTick = (_twn) => { _notificationRenderer.color = new Color(1, 1, 1, _twn.value); };
                     }
                 }
 
@@ -105,8 +105,8 @@ public class Item : MonoBehaviour
                     _character.availableItem = _character.availableItem ?? this;
                     if (_character.availableItem == this && !isTaken)
                     {
-                        Tweener t = new Tweener(0, 0, 1, _fadeInDuration);
-                        t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
+                        Tweener _fader = new Tweener(0, 0, 1, _fadeInDuration);
+                        _fader.OnTick = (_twn) => { _notificationRenderer.color = new Color(1, 1, 1, _twn.value); };
                     }
                 }
                 break;
@@ -128,8 +128,8 @@ public class Item : MonoBehaviour
                         _character.availableItem = null;
                         if (!isTaken)
                         {
-                            Tweener t = new Tweener(0, 1, 0, _fadeOutDuration);
-                            t.OnTick = (r) => { _notificationRenderer.color = new Color(1, 1, 1, r.value); };
+                            Tweener _fader = new Tweener(0, 1, 0, _fadeOutDuration);
+                            _fader.OnTick = (_twn) => { _notificationRenderer.color = new Color(1, 1, 1, _twn.value); };
                         }
                     }
                 }
