@@ -143,6 +143,6 @@ public class Bear : Character
         }
     }
 
-    private bool _CheckForKeyItem(Item _item, bool _value) => _item.slot != Item.ItemSlot.None ? true : false;
+    private bool _CheckForKeyItem(Item _item, bool _value) => _item.slot != Item.ItemSlot.None;
     #endregion
 }
