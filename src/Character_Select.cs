@@ -25,10 +25,6 @@ public class Character_Select : MonoBehaviour
 
     void OnMoveUp()
     {
-        _panels[0].GetComponent<RectTransform>();
-        _panels[1].GetComponent<RectTransform>();
-        _panels[2].GetComponent<RectTransform>();
-
         _characterScroll = new Tweener(0, 0, 1, 1);
 
         _characterScroll.OnTick = (_twn) =>
@@ -54,19 +50,19 @@ public class Character_Select : MonoBehaviour
                 _readyText[0] = _text2;
                 _AButtonImg[0] = _aButton2;
                 _backTips[0] = _back2;
-                _panels[0].anchoredPosition = new Vector2(_topPos.anchoredPosition.x, _topPos.anchoredPosition.y);
+                _panels[0].anchoredPosition = _topPos.anchoredPosition;
 
                 _panels[1] = _tempPanel3;
                 _readyText[1] = _text3;
                 _AButtonImg[1] = _aButton3;
                 _backTips[1] = _back3;
-                _panels[1].anchoredPosition = new Vector2(_centerPos.anchoredPosition.x, _centerPos.anchoredPosition.y);
+                _panels[1].anchoredPosition = _centerPos.anchoredPosition;
 
                 _panels[2] = _tempPanel1;
                 _readyText[2] = _text1;
                 _AButtonImg[2] = _aButton1;
                 _backTips[2] = _back1;
-                _panels[2].anchoredPosition = new Vector2(_bottomPos.anchoredPosition.x, _bottomPos.anchoredPosition.y);
+                _panels[2].anchoredPosition = _bottomPos.anchoredPosition;
 
                 _inputReceived = false;
             }
@@ -75,10 +71,6 @@ public class Character_Select : MonoBehaviour
 
     void OnMoveDown()
     {
-        _panels[0].GetComponent<RectTransform>();
-        _panels[1].GetComponent<RectTransform>();
-        _panels[2].GetComponent<RectTransform>();
-
         _characterScroll = new Tweener(0, 0, 1, 1);
 
         _characterScroll.OnTick = (_twn) =>
@@ -105,19 +97,19 @@ public class Character_Select : MonoBehaviour
                 _readyText[0] = _text3;
                 _AButtonImg[0] = _aButton3;
                 _backTips[0] = _back3;
-                _panels[0].anchoredPosition = new Vector2(_topPos.anchoredPosition.x, _topPos.anchoredPosition.y);
+                _panels[0].anchoredPosition = _topPos.anchoredPosition;
 
                 _panels[1] = _tempPanel1;
                 _readyText[1] = _text1;
                 _AButtonImg[1] = _aButton1;
                 _backTips[1] = _back1;
-                _panels[1].anchoredPosition = new Vector2(_centerPos.anchoredPosition.x, _centerPos.anchoredPosition.y);
+                _panels[1].anchoredPosition = _centerPos.anchoredPosition;
 
                 _panels[2] = _tempPanel2;
                 _readyText[2] = _text2;
                 _AButtonImg[2] = _aButton2;
                 _backTips[2] = _back2;
-                _panels[2].anchoredPosition = new Vector2(_bottomPos.anchoredPosition.x, _bottomPos.anchoredPosition.y);
+                _panels[2].anchoredPosition = _bottomPos.anchoredPosition;
 
                 _inputReceived = false;
             }
@@ -148,9 +140,9 @@ public class Character_Select : MonoBehaviour
                 _slimeLocks[1].SetActive(true);
                 break;
         }
-        _readyText[1].gameObject.SetActive(true);
+        _readyText[1].SetActive(true);
         _backTips[1].SetActive(true);
-        _AButtonImg[1].gameObject.SetActive(false);
+        _AButtonImg[1].SetActive(false);
     }
 
     void SelectMimic()
@@ -177,9 +169,9 @@ public class Character_Select : MonoBehaviour
                 _mimicLocks[1].SetActive(true);
                 break;
         }
-        _readyText[1].gameObject.SetActive(true);
+        _readyText[1].SetActive(true);
         _backTips[1].SetActive(true);
-        _AButtonImg[1].gameObject.SetActive(false);
+        _AButtonImg[1].SetActive(false);
     }
 
     void SelectSack()
@@ -206,9 +198,9 @@ public class Character_Select : MonoBehaviour
                 _sackLocks[1].SetActive(true);
                 break;
         }
-        _readyText[1].gameObject.SetActive(true);
+        _readyText[1].SetActive(true);
         _backTips[1].SetActive(true);
-        _AButtonImg[1].gameObject.SetActive(false);
+        _AButtonImg[1].SetActive(false);
     }
 
     void DeselectCharacter()
@@ -280,9 +272,9 @@ public class Character_Select : MonoBehaviour
                 _characterManager.playerThreeCharacter = "";
                 break;
         }
-        _readyText[1].gameObject.SetActive(false);
+        _readyText[1].SetActive(false);
         _backTips[1].SetActive(false);
-        _AButtonImg[1].gameObject.SetActive(true);
+        _AButtonImg[1].SetActive(true);
     }
 
     void Awake()
