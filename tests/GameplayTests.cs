@@ -10,7 +10,7 @@ public class GameplayTests
     private static Mimic mimic => Mimic.instance;
 
     [Fact]
-    public void J4_ALeftStickWalksItsOwnCharacter()
+    public void ALeftStickWalksItsOwnCharacter()
     {
         Play.Gameplay();
         Scenes.Stick(1, -1, 1);
@@ -27,7 +27,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J5_TheBearHoldingItsAbilityHidesAndCannotBeKilledUntilReleased()
+    public void TheBearHoldingItsAbilityHidesAndCannotBeKilledUntilReleased()
     {
         Play.Gameplay();
         SphereCollider agro = bear.GetComponent<SphereCollider>();
@@ -52,7 +52,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J5_TheSlimeCarriesTheCouchWhileItsAbilityIsHeld()
+    public void TheSlimeCarriesTheCouchWhileItsAbilityIsHeld()
     {
         Play.Gameplay();
         Transform couch = Play.At("Couch").transform;
@@ -75,7 +75,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J6_ACharacterPicksUpAPlainItemAndDropsIt()
+    public void ACharacterPicksUpAPlainItemAndDropsIt()
     {
         Play.Gameplay();
         Transform box = Play.At("Box").transform;
@@ -98,7 +98,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J7_TheBearEatsTheFourKeyItemsInOrderAndWins()
+    public void TheBearEatsTheFourKeyItemsInOrderAndWins()
     {
         Play.Gameplay();
         foreach (float x in new[] { -12f, -24, -36, -48 })
@@ -111,7 +111,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J8_ALockedDoorStopsTheBearUntilTheSlimeOpensIt()
+    public void ALockedDoorStopsTheBearUntilTheSlimeOpensIt()
     {
         Play.Gameplay();
         Door door = Play.At<Door>("Door");
@@ -128,7 +128,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J8_AnEnemyLeavingAnOpenDoorLocksItAboutHalfTheTime()
+    public void AnEnemyLeavingAnOpenDoorLocksItAboutHalfTheTime()
     {
         Play.Gameplay();
         Door door = Play.At<Door>("Door");
@@ -148,7 +148,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J9_TheSlimeNearTheCouchSeesItAndLeavingClearsIt()
+    public void TheSlimeNearTheCouchSeesItAndLeavingClearsIt()
     {
         Play.Gameplay();
         SpriteRenderer notice = Play.At<SpriteRenderer>("Couch/CouchNotice");
@@ -171,7 +171,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J10_TheEnemyDownsACharacterThatMeetsItAndAllThreeDownLoses()
+    public void TheEnemyDownsACharacterThatMeetsItAndAllThreeDownLoses()
     {
         Play.Gameplay();
         bear.Down();
@@ -199,7 +199,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J11_AStandingTeammateTouchingADownedCharacterRevivesIt()
+    public void AStandingTeammateTouchingADownedCharacterRevivesIt()
     {
         Play.Gameplay();
         mimic.isFrozen = true;
@@ -211,7 +211,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J12_TheCameraGrowsAsACharacterPassesMovePosY()
+    public void TheCameraGrowsAsACharacterPassesMovePosY()
     {
         Play.Gameplay();
         Camera camera = Play.At<Camera>("Camera");

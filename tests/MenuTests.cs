@@ -9,7 +9,7 @@ public class MenuTests
     private static bool Active(string path) => Play.At(path).activeSelf;
 
     [Fact]
-    public void J1_APressedAndReleasedFadesTheTitleThenTheComic()
+    public void APressedAndReleasedFadesTheTitleThenTheComic()
     {
         Play.Menu();
         CanvasGroup title = Play.At<CanvasGroup>("Title");
@@ -29,7 +29,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_APadClaimsItsCentreCharacterAndBGivesItBack()
+    public void APadClaimsItsCentreCharacterAndBGivesItBack()
     {
         Play.ToSelect();
         Play.Roll(2, 1);
@@ -47,7 +47,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_WithAllThreeClaimedAOpensGameplayOnThePadsThatPickedThem()
+    public void WithAllThreeClaimedAOpensGameplayOnThePadsThatPickedThem()
     {
         Play.ToSelect();
         Play.Roll(1, 1);
