@@ -88,7 +88,7 @@ public class Bear : Character
     {
         if (availableItem.slot == Item.ItemSlot.None)
         {
-            heldItem = availableItem.slot == Item.ItemSlot.None ? availableItem : heldItem;
+            heldItem = availableItem;
             heldItem.GetComponentInChildren<UnityEngine.AI.NavMeshObstacle>().enabled = false;
             heldItem.GetComponentInChildren<Collider>().enabled = false;
             _PickUpAnimation(heldItem);
